@@ -1,0 +1,9 @@
+namespace DsjFwInstaller.Enums
+{
+    public enum PrinterFamily
+    {
+        None,
+        Null,
+        Sirius
+    }
+}
