@@ -67,10 +67,10 @@ namespace DsjFwInstaller
                                 }
                         }
                     }
-                    // Set even when no flag matched; with null or empty Args it stays false, so
-                    // Validate reports an unknown error rather than empty arguments.
-                    IsParsed = true;
                 }
+                // Set even when no flag matched, so with null or empty Args Validate reports empty
+                // arguments.
+                IsParsed = true;
             }
             catch(Exception)
             {

@@ -17,11 +17,11 @@ namespace DsjFwInstaller
                 if (ct.IsCancellationRequested)
                     return;
 
-                int numBytesWritten = i + 1;
+                long numBytesWritten = i + 1;
                 Thread.Sleep(1);
 
-                // Integer percent, e.g. byte 3 of 200 gives 300 / 200 = 1; the product stays
-                // within int only for files under about 21 MB.
+                // Integer percent, e.g. byte 3 of 200 gives 300 / 200 = 1; long arithmetic keeps
+                // the product from overflowing for large files.
                 int percentComplete = Convert.ToInt32((numBytesWritten * 100) / lenFwMsg);
 
                 progress.Report(percentComplete);
