@@ -1,5 +1,4 @@
 using System.IO;
-using DsjFwInstaller;
 using Xunit;
 
 namespace DsjFwInstaller.Tests
