@@ -95,50 +95,49 @@ namespace DsjFwInstaller
         /// </summary>
         public static string Validate()
         {
-            string validationFailureMsg = string.Empty;    
             if (IsParsed == false)
             {
-                return validationFailureMsg = ResourceLoader.PreLoadedResourceDictionary[ErrorCode.UnknowError.ToString()].ToString();
+                return ResourceLoader.PreLoadedResourceDictionary[ErrorCode.UnknowError.ToString()].ToString();
             }
             // Used only when all four values are missing; otherwise the first missing one gets its
             // own message.
             if(string.IsNullOrEmpty(PrinterIpAddress) && string.IsNullOrEmpty(FileName)  && string.IsNullOrEmpty(FirmwareRevision)  && string.IsNullOrEmpty(PrinterType))
             {
-                return validationFailureMsg = ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsEmpty.ToString()].ToString();
+                return ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsEmpty.ToString()].ToString();
             }
             if (string.IsNullOrEmpty(PrinterIpAddress))
             {
-                return validationFailureMsg = ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsMissingIPAddress.ToString()].ToString();
+                return ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsMissingIPAddress.ToString()].ToString();
             }
             if (string.IsNullOrEmpty(FileName))
             {
-                return validationFailureMsg = ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsMissingFileName.ToString()].ToString();
+                return ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsMissingFileName.ToString()].ToString();
             }
             if (string.IsNullOrEmpty(FirmwareRevision))
             {
-                return validationFailureMsg = ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsMissingFirmwareRevision.ToString()].ToString();
+                return ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsMissingFirmwareRevision.ToString()].ToString();
             }
             if(string.IsNullOrEmpty(PrinterType))
             {
-                return validationFailureMsg = ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsMissingPrinterType.ToString()].ToString();
+                return ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsMissingPrinterType.ToString()].ToString();
             }
             // Only Sirius passes, compared case-insensitively, so any other family, Null included,
             // fails here.
             if (String.Compare(PrinterType, PrinterFamily.Sirius.ToString(),true) != 0)
             {
-                return validationFailureMsg = ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsHasInvalidaPrinterType.ToString()].ToString();
+                return ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsHasInvalidaPrinterType.ToString()].ToString();
             }
             if (File.Exists(FileName) == false)
             {
-                return validationFailureMsg = string.Format(ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsMissingFileInPath.ToString()].ToString(), FileName);
+                return string.Format(ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsMissingFileInPath.ToString()].ToString(), FileName);
             }
             // Runs last, so the signature is read only from a file known to exist.
             bool isValidSign = HPSignCheckUtils.IsValidSignature(FileName, false);
             if (!isValidSign)
             {
-                return validationFailureMsg = string.Format(ResourceLoader.PreLoadedResourceDictionary[ErrorCode.FulSignatureDoesNotMatch.ToString()].ToString(), FileName);
+                return string.Format(ResourceLoader.PreLoadedResourceDictionary[ErrorCode.FulSignatureDoesNotMatch.ToString()].ToString(), FileName);
             }
-            return validationFailureMsg;
+            return string.Empty;
         }
     }
 }
