@@ -26,7 +26,7 @@ namespace DsjFwInstaller.Resources.Localization
             }
         }
 
-        private static string EnglishLanguageResourceUri = @"..\Resources\Localization\Language_{0}.xaml";
+        private static string LanguageResourceUriFormat = @"..\Resources\Localization\Language_{0}.xaml";
         private static void SetLocalization()
         {
             string cultureString = CultureInfo.CurrentCulture.IetfLanguageTag;
@@ -57,15 +57,15 @@ namespace DsjFwInstaller.Resources.Localization
             {
                 // Example: "fr" loads Language_fr.xaml. An empty dictionary falls back to English,
                 // and a load failure falls back to the Default file.
-                _resourceDictionary.Source = new Uri(string.Format(EnglishLanguageResourceUri, cultureString), UriKind.Relative);
+                _resourceDictionary.Source = new Uri(string.Format(LanguageResourceUriFormat, cultureString), UriKind.Relative);
                 if (_resourceDictionary.Count == 0)//could not find any key
                 {
-                    _resourceDictionary.Source = new Uri(string.Format(EnglishLanguageResourceUri, "en"), UriKind.Relative);
+                    _resourceDictionary.Source = new Uri(string.Format(LanguageResourceUriFormat, "en"), UriKind.Relative);
                 }
             }
             catch (Exception)
             {
-                _resourceDictionary.Source = new Uri(string.Format(EnglishLanguageResourceUri, "Default"), UriKind.Relative);
+                _resourceDictionary.Source = new Uri(string.Format(LanguageResourceUriFormat, "Default"), UriKind.Relative);
             }
 
             Application.Current.Resources.MergedDictionaries.Add(_resourceDictionary);
