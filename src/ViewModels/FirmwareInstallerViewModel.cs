@@ -4,7 +4,9 @@ using DsjFwInstaller.Models;
 using DsjFwInstaller.RelayCommands;
 using DsjFwInstaller.Resources.Localization;
 using System;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -222,7 +224,7 @@ namespace DsjFwInstaller.ViewModels
         /// Returns true only when Flash returned normally and no cancellation was requested.
         /// Exceptions are turned into localized text on ErrorMessage instead of being rethrown.
         /// </summary>
-        private async System.Threading.Tasks.Task<bool> Install()
+        private async Task<bool> Install()
         {
             try
             {
@@ -243,7 +245,7 @@ namespace DsjFwInstaller.ViewModels
                 cancellationSource = new CancellationTokenSource();
                 // Flash runs off the UI thread to keep the window responsive. Any exception it
                 // throws comes back at this await and lands in the catches below.
-                await System.Threading.Tasks.Task.Run(() => FlashFirmware());
+                await Task.Run(() => FlashFirmware());
 
                 // Only the token flag is checked after a normal return. A cancellation exception
                 // thrown by Flash goes to the general catch and shows the unknown-error text.
@@ -258,7 +260,7 @@ namespace DsjFwInstaller.ViewModels
                     return true;
                 }
             }
-            catch (System.Net.Sockets.SocketException)
+            catch (SocketException)
             {
                 ShowErrorMessageOnUI(ResourceLoader.PreLoadedResourceDictionary[ErrorCode.ErrorSocketConnection.ToString()].ToString());
                 return false;
@@ -514,10 +516,10 @@ namespace DsjFwInstaller.ViewModels
         /// </summary>
         private void CheckPrinterStatus()
         {
-            dispatcherInterval = new DispatcherTimers(System.Windows.Threading.DispatcherPriority.Normal);
-            dispatcherTimeOut = new DispatcherTimers(System.Windows.Threading.DispatcherPriority.Normal);
+            dispatcherInterval = new DispatcherTimers(DispatcherPriority.Normal);
+            dispatcherTimeOut = new DispatcherTimers(DispatcherPriority.Normal);
 
-            DispatcherTimers.DispatcherInterval(dispatcherInterval, System.Windows.Threading.DispatcherPriority.Normal, TimeSpanInterval, (interval) =>
+            DispatcherTimers.DispatcherInterval(dispatcherInterval, DispatcherPriority.Normal, TimeSpanInterval, (interval) =>
             {
                 // The comparison ignores case and surrounding spaces, so " ab12 " from the printer
                 // matches "AB12".
@@ -531,7 +533,7 @@ namespace DsjFwInstaller.ViewModels
                 }
             });
 
-            DispatcherTimers.DispatcherTimeOut(dispatcherTimeOut, System.Windows.Threading.DispatcherPriority.Normal, TimeSpanTimeOut, (timeout) =>
+            DispatcherTimers.DispatcherTimeOut(dispatcherTimeOut, DispatcherPriority.Normal, TimeSpanTimeOut, (timeout) =>
             {
                 DispatcherTimers.Dispose(dispatcherInterval, dispatcherTimeOut);
                 ProcessTimeOut();

@@ -9,7 +9,7 @@ namespace DsjFwInstaller.ViewModels
     /// Names passed to OnPropertyChanged must match the property names exactly, or bound controls
     /// will not refresh.
     /// </summary>
-    public class ViewModelBase : System.ComponentModel.INotifyPropertyChanged
+    public class ViewModelBase : INotifyPropertyChanged
     {
         protected void OnPropertyChanged<T>(Expression<Func<T>> expression)
         {
