@@ -24,7 +24,7 @@ namespace DsjFwInstaller
                     throw new NotSupportedException(ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsHasInvalidaPrinterType.ToString()].ToString());
                 default:
                     throw new NotSupportedException(ResourceLoader.PreLoadedResourceDictionary[ErrorCode.CommandLineArgsHasInvalidaPrinterType.ToString()].ToString());
-            };
+            }
         }
     }
 }
